@@ -37,6 +37,26 @@ namespace EagleChart
 		private Bitmap _lines=null;
 
 		/// <summary>
+		/// Creates a chart for num channels, at most 32, the size of the colour and visibility
+		/// arrays.
+		/// </summary>
+		/// <param name="num">number of channels</param>
+		public Chart(int num)
+		{
+			_setup=new CHART(num);
+			_databuffer=new CHANNELDATA[num];
+			for(int i=0;i<num;i++)_databuffer[i]=new CHANNELDATA(FIFOMAX);
+			_Xvalue=new double[FIFOMAX];
+			// The visible range starts at the configured one.
+			_minx=_setup.minx;
+			_maxx=_setup.maxx;
+			_miny=_setup.miny;
+			_maxy=_setup.maxy;
+			// Last, since its Size change paints, which needs _setup.
+			InitializeComponent();
+		}
+
+		/// <summary>
 		/// when user move
 		/// </summary>
 		protected override void OnMove(EventArgs e)
