@@ -405,7 +405,7 @@ namespace TemperatureLogger
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(6, 15);
             this.BackColor = System.Drawing.SystemColors.Control;
-            this.ClientSize = new System.Drawing.Size(298, 43);
+            this.ClientSize = new System.Drawing.Size(298, 72);
 			this.Controls.Add(this.toolBar1);
 			this.Controls.Add(this.statusBar1);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -875,20 +875,20 @@ namespace TemperatureLogger
                         }
                     }
                     j++;
-                    // _alarmon makes the output switch and the e-mail happen once on entering the
-                    // alarm state, not on every scan.
-                    if (!_alarmon)
-                    {
-                        if (alarm)
-                        {
-                            DoAlarm();
-                        }
-                    }
-                    if (_alarmon && !alarm)
-                    {
-                        ResetAlarm();
-                    }
                 }
+            }
+            // _alarmon makes the output switch and the e-mail happen once on entering the
+            // alarm state, not on every scan.
+            if (!_alarmon)
+            {
+                if (alarm)
+                {
+                    DoAlarm();
+                }
+            }
+            if (_alarmon && !alarm)
+            {
+                ResetAlarm();
             }
 
             // and display data if required
