@@ -165,7 +165,7 @@ public class LoggerTests : IDisposable
             Value(f, "spinmin", -20);
             Ui.Ok(f);
         });
-        Assert.Equal(200, Setup<object>(main, "bardisplay").GetType().GetField("max").GetValue(Setup<object>(main, "bardisplay")));
+        Assert.Equal(200, Ui.Get<int>(Setup<object>(main, "bardisplay"), "max"));
         Assert.All(Ui.Get<Form>(main, "_barDisplay").Controls.OfType<TempBar.TempBar>(), b => Assert.Equal(200f, b.Max));
         Assert.All(Ui.Get<Form>(main, "_barDisplay").Controls.OfType<TempBar.TempBar>(), b => Assert.Equal(-20f, b.Min));
 
@@ -201,10 +201,14 @@ public class LoggerTests : IDisposable
     public void StartPauseStopAndAScanOfEachProbeType()
     {
         var main = Start();
-        // Probe 9 is in the second bank of 8, so its thermocouple is compensated with ambient 1.
-        Configure(main, new[] { 0, 9, 16 }, f => Ui.Get<ComboBox[]>(f, "cboType")[16].SelectedIndex = (int)PROBS.RTD);
+        // Started before any channel is set up, the scan updates empty displays.
         Ui.Click(main, "mnuViewBars_Click");
         Ui.Click(main, "mnuViewChart_Click");
+        Press(main, "Start");
+        Tick(main);
+        Press(main, "Stop");
+        // Probe 9 is in the second bank of 8, so its thermocouple is compensated with ambient 1.
+        Configure(main, new[] { 0, 9, 16 }, f => Ui.Get<ComboBox[]>(f, "cboType")[16].SelectedIndex = (int)PROBS.RTD);
 
         Press(main, "Start");
         Assert.Equal("RUNNING", Setup<object>(main, "status").ToString());

@@ -51,7 +51,7 @@ namespace TemperatureLogger
             this.lblHeader.Location = new System.Drawing.Point(12, 8);
             this.lblHeader.Name = "lblHeader";
             this.lblHeader.Size = new System.Drawing.Size(520, 16);
-            this.lblHeader.Text = "Active        Name                       Type            Colour                    Alarm       On   When";
+            this.lblHeader.Text = "Active        Name                          Type                   Colour                            Alarm            On   When";
             // 
             // panel1
             // 
