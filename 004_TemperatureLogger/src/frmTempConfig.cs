@@ -147,6 +147,14 @@ namespace TemperatureLogger
             spinAlarm = new NumericUpDown[numchan];
             chkAlarm = new CheckBox[numchan];
             cboCondition = new ComboBox[numchan];
+            System.Collections.Generic.List<string> colors = new System.Collections.Generic.List<string>();
+            foreach (KnownColor k in Enum.GetValues(typeof(KnownColor)))
+            {
+                if (!Color.FromKnownColor(k).IsSystemColor)
+                {
+                    colors.Add(k.ToString());
+                }
+            }
             panel1.SuspendLayout();
             for (i = 0; i < numchan; i++)
             {
@@ -170,13 +178,7 @@ namespace TemperatureLogger
                 cboColor[i].DropDownStyle = ComboBoxStyle.DropDownList;
                 cboColor[i].Location = new Point(250, y);
                 cboColor[i].Size = new Size(120, 21);
-                foreach (KnownColor k in Enum.GetValues(typeof(KnownColor)))
-                {
-                    if (!Color.FromKnownColor(k).IsSystemColor)
-                    {
-                        cboColor[i].Items.Add(k.ToString());
-                    }
-                }
+                cboColor[i].Items.AddRange(colors.ToArray());
                 cboColor[i].SelectedIndex = cboColor[i].Items.IndexOf(channels[i].color.Name);
                 spinAlarm[i] = new NumericUpDown();
                 spinAlarm[i].Location = new Point(376, y);
