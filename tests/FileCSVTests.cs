@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using FileCSV;
 using Xunit;
@@ -10,6 +11,17 @@ public class FileCSVTests
         string folder = Path.Combine(Path.GetTempPath(), "filecsv-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         return folder;
+    }
+
+    /// <summary>
+    /// Runs action in a culture whose decimal separator is a comma.
+    /// </summary>
+    static void InCommaCulture(Action action)
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { action(); }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
@@ -25,6 +37,8 @@ public class FileCSVTests
         Assert.Equal(2, lines.Length);
         Assert.Equal("Timestamp,Ambient 0,A,B,", lines[0]);
         Assert.EndsWith(",21,1.5,2.25,", lines[1]);
+        InCommaCulture(() => file.AddToFile(ref chan, 2, ref amb, 1));
+        Assert.EndsWith(",21,1.5,2.25,", File.ReadAllLines(name)[2]);
     }
 
     [Fact]
@@ -69,6 +83,12 @@ public class FileCSVTests
         // The last field has no comma after it, so it reads as 0.
         Assert.True(read.Read(ref buffer, ref size));
         Assert.Equal(new[] { 4000000, 0 }, buffer);
+
+        // A new name closes the file that was read, so the next call reads the new one.
+        File.WriteAllText(name + "2", "7.5,8,\n");
+        read.FileName = name + "2";
+        InCommaCulture(() => Assert.True(read.Read(ref buffer, ref size)));
+        Assert.Equal(new[] { 7500000, 8000000 }, buffer);
         read.CloseDataFile();
     }
 

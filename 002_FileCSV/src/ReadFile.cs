@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -71,6 +72,7 @@ namespace FileCSV
 			m_Dlg.FilterIndex			= 0 ;
 			m_Dlg.RestoreDirectory		= true ;
 			if( m_Dlg.ShowDialog() == DialogResult.OK ) {
+				CloseDataFile();
 				m_Info.filename		= m_Dlg.FileName;
 				m_Info.file			= true;
 				m_Info.open			= false;
@@ -78,8 +80,9 @@ namespace FileCSV
 			} else { return false;}
 		}
 		public	string FileName {
-			// Resets the line position but leaves any open stream where it is.
-			set { m_Info.file = true; m_Info.pos = 0;m_Info.filename = value;  }
+			// Closes any open stream and resets the line position, so the next Read opens the new
+			// file at its first line.
+			set { CloseDataFile(); m_Info.file = true; m_Info.pos = 0;m_Info.filename = value;  }
 			get { return m_Info.filename; }
 		}
 		public	int Channels {
@@ -130,10 +133,11 @@ namespace FileCSV
 							if(stop == -1) {							/* end of line to search */
 								buffer[m++] = 0;						/* if no comma exit sub with 0 in buffer */
 							} else {
-								// Parses the text between commas and scales it to whole
+								// Parses the text between commas, with a point as the decimal
+								// separator whatever the culture, and scales it to whole
 								// millionths, so "1.5" becomes 1500000. Values whose magnitude is
 								// beyond about 2147.48 overflow the int cast.
-								buffer[m++] = (int)(Convert.ToDouble(line.Substring(start2,stop-start2))*1000000.0);	/* Convert to scaled integer */
+								buffer[m++] = (int)(Convert.ToDouble(line.Substring(start2,stop-start2),CultureInfo.InvariantCulture)*1000000.0);	/* Convert to scaled integer */
 								start2	= stop+1;						/* new start positioch */
 							}
 						}

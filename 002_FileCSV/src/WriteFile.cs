@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace FileCSV
@@ -92,15 +93,16 @@ namespace FileCSV
 				}
 				using (w = File.AppendText(m_Info.filename)) {
 					// The timestamp format follows the current culture, and ambient values are
-					// written before the channel values.
+					// written before the channel values. Values always take a point as the decimal
+					// separator, so that each stays one field in a comma culture.
 					w.Write(time.ToShortDateString() + " " + time.ToLongTimeString() +',');
 					i = 0;
 					for(;i<ambsize;i++) {
-						w.Write(ambbuffer[i].ToString() + ",");
+						w.Write(ambbuffer[i].ToString(CultureInfo.InvariantCulture) + ",");
 					}
 					i = 0;
 					for(;i<chansize;i++) {
-						w.Write(chanbuffer[i].ToString() + ",");
+						w.Write(chanbuffer[i].ToString(CultureInfo.InvariantCulture) + ",");
 					}
 					w.WriteLine();
 				}
