@@ -344,7 +344,7 @@ namespace TempBar
             }
             float ratio;
             Graphics graph = e.Graphics;
-             if (_Value > _Max)
+             if (_Value >= _Max)
             { 
                 ratio = 1;
             }
@@ -356,7 +356,8 @@ namespace TempBar
             {
                 // Maps Value linearly into 0..1 within Min..Max, for example Min 0, Max 100, Value
                 // 25 gives 0.25. Values outside the range were clamped above, so an out-of-range
-                // value shows an empty or full bar.
+                // value shows an empty or full bar. A value at Max was taken above as well, so a
+                // range of zero width never reaches this division.
                 ratio = (_Value - _Min) / (_Max - _Min);
             }
             Rectangle ee = new Rectangle(0, 0, (int)(this.Size.Width * ratio), this.Size.Height); // Draw Percent Filled Portion
@@ -410,7 +411,10 @@ namespace TempBar
             }
             StringFormat drawFormat = new StringFormat();
             Rectangle Percentage_Bounds = new Rectangle(0, 0, this.Width, this.Height);
-            SizeF stringSize = txt_Size(e.Graphics, _Text, this.Font);
+            // The displayed text is the numeric value followed by a degree sign and the Units
+            // string. It is measured for the alignment, and the shadow layers repeat it.
+            string text = _Value.ToString() + " °" + _Degree;
+            SizeF stringSize = txt_Size(e.Graphics, text, this.Font);
 
             Point DrawPoint = Calculate_LeftEdgeTopEdge(this._TextAlign, Percentage_Bounds, (int)stringSize.Width, (int)stringSize.Height);
 
@@ -423,23 +427,24 @@ namespace TempBar
                 Brush brush1 = new SolidBrush(Color.FromArgb(20, Color.Black));
 
                 Point offset = new Point(DrawPoint.X, DrawPoint.Y + 1);
-                e.Graphics.DrawString(_Text, this.Font, brush, offset, drawFormat);
+                e.Graphics.DrawString(text, this.Font, brush, offset, drawFormat);
                 offset = new Point(DrawPoint.X + 1, DrawPoint.Y);
-                e.Graphics.DrawString(_Text, this.Font, brush, offset, drawFormat);
+                e.Graphics.DrawString(text, this.Font, brush, offset, drawFormat);
                 offset = new Point(DrawPoint.X + 1, DrawPoint.Y + 1);
-                e.Graphics.DrawString(_Text, this.Font, brush1, offset, drawFormat);
+                e.Graphics.DrawString(text, this.Font, brush1, offset, drawFormat);
                 offset = new Point(DrawPoint.X, DrawPoint.Y + 2);
-                e.Graphics.DrawString(_Text, this.Font, brush1, offset, drawFormat);
+                e.Graphics.DrawString(text, this.Font, brush1, offset, drawFormat);
                 offset = new Point(DrawPoint.X + 2, DrawPoint.Y);
-                e.Graphics.DrawString(_Text, this.Font, brush1, offset, drawFormat);
+                e.Graphics.DrawString(text, this.Font, brush1, offset, drawFormat);
                 brush.Dispose();
                 brush1.Dispose();
 
             }
-            // The displayed text is the numeric value followed by a degree sign and the Units
-            // string, drawn in ForeColor.
-            e.Graphics.DrawString(_Value.ToString() + " °" + _Degree, this.Font, new SolidBrush(this.ForeColor), DrawPoint, drawFormat);
-            
+            // The text itself is drawn in ForeColor.
+            Brush forebrush = new SolidBrush(this.ForeColor);
+            e.Graphics.DrawString(text, this.Font, forebrush, DrawPoint, drawFormat);
+            forebrush.Dispose();
+            drawFormat.Dispose();
         }
         #endregion
 
