@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using EagleChart;
 using TemperatureLogger;
@@ -414,6 +415,10 @@ public class LoggerTests : IDisposable
         Ui.Get<CHANNEL[]>(Ui.Get<object>(loaded, "_setup"), "channels")[3].active = true;
         Ui.Click(loaded, "mnuFileSave_Click");
         Assert.True(Channels(Start(name))[3].active);
+
+        // A setup that cannot be written says so.
+        typeof(frmMain).GetField("_configfilename", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loaded, folder);
+        Assert.Equal(new[] { "Fail to save setup." }, Ui.Answer(() => Ui.Click(loaded, "mnuFileSave_Click"), Ui.Ok));
     }
 
     frmMain Start(string config)

@@ -1746,7 +1746,10 @@ namespace TemperatureLogger
             if (saveFileDialog1.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
             {
                 _configfilename = saveFileDialog1.FileName;
-                Writexml(_configfilename);
+                if (!Writexml(_configfilename))
+                {
+                    System.Windows.Forms.MessageBox.Show(this, "Fail to save setup.", "Please Note", MessageBoxButtons.OK);
+                }
             }
         }
 
@@ -1759,7 +1762,10 @@ namespace TemperatureLogger
             }
             else
             {
-                Writexml(_configfilename);
+                if (!Writexml(_configfilename))
+                {
+                    System.Windows.Forms.MessageBox.Show(this, "Fail to save setup.", "Please Note", MessageBoxButtons.OK);
+                }
             }
         }
 
