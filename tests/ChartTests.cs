@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 using EagleChart;
 using Xunit;
@@ -33,9 +34,14 @@ public class ChartTests
             for (int i = 0; i < 10; i++) chart.AddData(new float[] { i, -i });
             Assert.Equal(10, Ui.Get<int>(chart, "_size"));
             Assert.Equal(-9f, Sample(chart, 1, 9));
+            Bitmap frame = Ui.Get<Bitmap>(chart, "_lines");
+            Graphics screen = Ui.Get<Graphics>(chart, "_chartgraphic");
             chart.AddData(new float[] { 42, 43 });
             Assert.Equal(1, Ui.Get<int>(chart, "_size"));
             Assert.Equal(43f, Sample(chart, 1, 0));
+            // Each redraw releases the last frame and the graphics it was drawn with.
+            Assert.Throws<ArgumentException>(() => frame.Width);
+            Assert.Throws<ArgumentException>(() => screen.DpiX);
         }
     }
 
@@ -108,6 +114,12 @@ public class ChartTests
             Assert.Equal(3, Ui.Get<int>(chart, "_size"));
             Assert.Equal(20.0, Ui.Get<double[]>(chart, "_Xvalue")[1]);
             Assert.Equal(6f, Sample(chart, 1, 2));
+
+            // Auto scale over samples that are all alike still leaves a range to draw in.
+            chart.AutoScale = true;
+            chart.AddData(new double[] { 5, 5, 5, 5 }, new double[] { 10, 20 }, 2);
+            Assert.Equal(5f, chart.Max);
+            Assert.Equal(4f, chart.Min);
         }
     }
 

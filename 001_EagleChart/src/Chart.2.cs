@@ -81,6 +81,10 @@ namespace EagleChart
 				{
 					components.Dispose();
 				}
+				if(_chartgraphic!=null)_chartgraphic.Dispose();
+				if(_lines!=null)_lines.Dispose();
+				if(_backImage!=null)_backImage.Dispose();
+				printDocument.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -224,6 +228,7 @@ namespace EagleChart
 			catch
 			{
 				printImage.Dispose();
+				throw;
 			}
 		}
 
@@ -241,9 +246,9 @@ namespace EagleChart
 			get{return _setup.maxy;}
 			set
 			{
-				// Max cannot fall below Min. A lower value becomes Min+1, so the range never
+				// Max cannot fall to Min or below. Such a value becomes Min+1, so the range never
 				// reaches zero or goes negative.
-				if(value<_setup.miny)_setup.maxy=_setup.miny+1f;
+				if(value<=_setup.miny)_setup.maxy=_setup.miny+1f;
 				else _setup.maxy=value;
 				_maxy=_setup.maxy;
 			}
@@ -260,8 +265,8 @@ namespace EagleChart
 			get{return _setup.miny;}
 			set
 			{
-				// Min cannot exceed Max. A higher value becomes Max-1.
-				if(value>_setup.maxy)_setup.miny=_setup.maxy-1f;
+				// Min cannot reach Max. Such a value becomes Max-1.
+				if(value>=_setup.maxy)_setup.miny=_setup.maxy-1f;
 				else _setup.miny=value;
 				_miny=_setup.miny;
 			}
@@ -477,7 +482,8 @@ namespace EagleChart
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			base.OnSizeChanged (e);
-			DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+			using(Graphics g=this.CreateGraphics())
+				DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 			Draw();
 		}
 		
@@ -495,11 +501,13 @@ namespace EagleChart
 		private void Draw()
 		{
 			if(Width<50 || Height<50)return;
+			if(_chartgraphic!=null)_chartgraphic.Dispose();
 			_chartgraphic=this.CreateGraphics();
 			// Moves the origin to the top-left corner of the plot area, so graph coordinates start
 			// at 0,0 inside the margins.
 			Matrix m=new Matrix(1,0,0,1,_setup.leftspace,_setup.topspace);
 			_chartgraphic.Transform=m;
+			m.Dispose();
 			paint_Graph(_chartgraphic);
 			DrawScreen();
 		}
@@ -590,9 +598,11 @@ namespace EagleChart
 			Point p3;
 			StringFormat scc=new StringFormat();
 			Font ft=new Font(this.Font.FontFamily,10);
+			SolidBrush forebrush=new SolidBrush(this.ForeColor);
 
 			// Each redraw starts from a copy of the background grid. The traces are drawn onto
 			// that copy and then blitted by DrawScreen.
+			if(_lines!=null)_lines.Dispose();
 			_lines=(Bitmap)_backImage.Clone();
 			Graphics gr=Graphics.FromImage(_lines);
 			Pen pen=new Pen(Color.Black,1);
@@ -631,7 +641,7 @@ namespace EagleChart
 						// Draws the X value at _mousepos in the top-left corner, formatted with no
 						// decimals. This runs once per segment, so the same text is drawn _size-1
 						// times.
-						gr.DrawString(_Xvalue[_mousepos].ToString("N",nfi1), this.Font, new SolidBrush(this.ForeColor), p3,scc);	
+						gr.DrawString(_Xvalue[_mousepos].ToString("N",nfi1), this.Font, forebrush, p3,scc);	
 					}
 				}
 				else
@@ -660,6 +670,8 @@ namespace EagleChart
 			scc.Dispose();
 			gr.Dispose();
 			pen.Dispose();
+			forebrush.Dispose();
+			ft.Dispose();
 		}
 
 
@@ -699,6 +711,8 @@ namespace EagleChart
             Rectangle rects;
             Graphics g1;
 			SolidBrush backbrush=new SolidBrush(_setup.backcolor);
+			SolidBrush forebrush=new SolidBrush(ForeColor);
+			Font smallfont=new Font(Font.FontFamily,8.0f);
 			Bitmap ma;
 			NumberFormatInfo nfi = new CultureInfo("en-US", false).NumberFormat;
 			Point tPoint;
@@ -710,15 +724,17 @@ namespace EagleChart
 			g1.FillRectangle(backbrush,rects);
 			e.Graphics.DrawImage(ma,new Point(Width-(_setup.rightspace-2),0));
 //Top
+			g1.Dispose();ma.Dispose();
 			ma=new Bitmap(Width,_setup.topspace);
 			g1=Graphics.FromImage(ma);
 			rects=new Rectangle(0,0,Width,_setup.topspace);
 			g1.FillRectangle(backbrush,rects);
 			SizeF tSize = txt_Size(e.Graphics, _setup.title, Font);
 			tPoint = new Point((int)((Width - tSize.Width) / 2), (int)((_setup.topspace - tSize.Height) / 2));
-			g1.DrawString(_setup.title, Font, new SolidBrush(this.ForeColor), tPoint, sf);
+			g1.DrawString(_setup.title, Font, forebrush, tPoint, sf);
 			e.Graphics.DrawImage(ma,new Point(0,0));
 //Bottom
+			g1.Dispose();ma.Dispose();
 			ma=new Bitmap(Width,_setup.bottomspace);
 			g1=Graphics.FromImage(ma);
 			rects=new Rectangle(0,0,Width,_setup.bottomspace);
@@ -727,7 +743,7 @@ namespace EagleChart
 			for(i=0;i<=div;i++)
 			{
 				ss=((_maxx-_minx)/div*i+_minx).ToString("n",nfi);
-				SizeF xnSize = txt_Size(e.Graphics, ss, new Font(Font.FontFamily, 8.0f));
+				SizeF xnSize = txt_Size(e.Graphics, ss, smallfont);
 				// Without an X caption the numbers are centred vertically. Otherwise they sit at
 				// the top, leaving room for the caption below.
 				if(_setup.XCaption=="")Py=(int)((_setup.bottomspace-xnSize.Height)/2);
@@ -736,14 +752,15 @@ namespace EagleChart
 					tPoint = new Point(_setup.leftspace, Py);				
 				else
 					tPoint = new Point((int)(_width * (i / div) + _setup.leftspace - (xnSize.Width / 2.0)), Py);
-				g1.DrawString(ss, new Font(Font.FontFamily, 8.0f), new SolidBrush(ForeColor), tPoint, sf);
+				g1.DrawString(ss, smallfont, forebrush, tPoint, sf);
 			}
 
 			SizeF xctSize = txt_Size(e.Graphics, _setup.XCaption, Font);
 			tPoint = new Point((int)(_width / 2 + _setup.leftspace - (xctSize.Width / 2.0)), (int)(_setup.bottomspace - (Py + xctSize.Height)));
-			g1.DrawString(_setup.XCaption, Font, new SolidBrush(ForeColor), tPoint, sf);
+			g1.DrawString(_setup.XCaption, Font, forebrush, tPoint, sf);
 			e.Graphics.DrawImage(ma,new Point(0,Height-(_setup.bottomspace-2)));
 //Left
+			g1.Dispose();ma.Dispose();
 			ma=new Bitmap(_setup.leftspace,Height);
 			g1=Graphics.FromImage(ma);
 			rects=new Rectangle(0,0,_setup.leftspace,Height);
@@ -758,20 +775,22 @@ namespace EagleChart
 			{
 				// Labels run from top to bottom, so i=0 is _maxy and i=10 is _miny.
 				ss=(_miny+(_maxy-_miny)/10d*(10-i)).ToString("n",nfi);
-				SizeF yxtSize = txt_Size(e.Graphics, ss, new Font(Font.FontFamily, 8.0f));
+				SizeF yxtSize = txt_Size(e.Graphics, ss, smallfont);
 				if(_setup.YCaption=="")Py=(int)((_setup.leftspace-yxtSize.Width)/2);
 				else Py=(int)(_setup.leftspace-yxtSize.Width-3);
                 tPoint = new Point(Py, (int)(_height * (i / 10.0) + _setup.topspace - (yxtSize.Height / 2.0f)));
-				g1.DrawString(ss,new Font(Font.FontFamily,8.0f), new SolidBrush(ForeColor), tPoint, sf);
+				g1.DrawString(ss,smallfont, forebrush, tPoint, sf);
 			}
 			SizeF yctSize = txt_Size(e.Graphics, _setup.YCaption, Font);
             // The Y caption is drawn vertically, so its measured width sets its vertical extent.
             tPoint = new Point(1, (int)(_height / 2 + _setup.topspace - (yctSize.Width / 2.0f)));
             sf.FormatFlags = StringFormatFlags.DirectionVertical;
-			g1.DrawString(_setup.YCaption,Font, new SolidBrush(ForeColor),tPoint,sf);
+			g1.DrawString(_setup.YCaption,Font, forebrush,tPoint,sf);
 			e.Graphics.DrawImage(ma,new Point(0,0));
 
 			backbrush.Dispose();
+			forebrush.Dispose();
+			smallfont.Dispose();
 			sf.Dispose();
 			g1.Dispose();
 			ma.Dispose();
@@ -835,7 +854,7 @@ namespace EagleChart
 			if(_setup.autosize)
 			{
 				// Auto scale starts from the first sample, so the range fits this data set only.
-				// Min is clamped by Max, so it ends up at most one below Max.
+				// Min is clamped below Max, so the range starts at least one wide.
 				Max=(int)data[0];
 				Min=(int)data[0];
 			}
@@ -869,7 +888,8 @@ namespace EagleChart
 					_size++;
 					_head++;
 				}
-				DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+				using(Graphics g=this.CreateGraphics())
+					DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 				Draw();
 			}
 		}
@@ -904,13 +924,15 @@ namespace EagleChart
 								// once so the axis labels follow.
 								_setup.maxy=(int)data[i+j*_setup.numchan]+5;
 								_maxy=_setup.maxy;
-								DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+								using(Graphics g=this.CreateGraphics())
+									DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 							}
 							else if(data[i+j*_setup.numchan]<_setup.miny) 
 							{
 								_setup.miny=(int)data[i+j*_setup.numchan]-5;
 								_miny=_setup.miny;
-								DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+								using(Graphics g=this.CreateGraphics())
+									DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 							}
 						}
 						_databuffer[i].buffer[_head]=data[i+j*_setup.numchan];
@@ -930,7 +952,8 @@ namespace EagleChart
 					{
 						MaxX=_size;
 						MinX=_size-_setup.chartwidth;
-						DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+						using(Graphics g=this.CreateGraphics())
+							DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 					}
 				}
 				Draw();
@@ -958,13 +981,15 @@ namespace EagleChart
 						{
 							_setup.maxy=(int)data[i]+5;
 							_maxy=_setup.maxy;
-							DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+							using(Graphics g=this.CreateGraphics())
+								DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 						}
 						else if(data[i]<_setup.miny) 
 						{
 							_setup.miny=(int)data[i]-5;
 							_miny=_setup.miny;
-							DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+							using(Graphics g=this.CreateGraphics())
+								DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 						}
 					}
 					_databuffer[i].buffer[_head]=data[i];
@@ -980,7 +1005,8 @@ namespace EagleChart
 				{
 					MaxX=_size;
 					MinX=_size-_setup.chartwidth;
-					DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,this.Size)));
+					using(Graphics g=this.CreateGraphics())
+						DrawOuter(new PaintEventArgs(g,new Rectangle(Location,this.Size)));
 				}
 				Draw();
 			}
@@ -1137,7 +1163,8 @@ namespace EagleChart
 			}
 			this.Cursor=Cursors.Default;
 			this.Capture=false;
-			DrawOuter(new PaintEventArgs(this.CreateGraphics(),new Rectangle(Location,Size)));
+			using(Graphics g=this.CreateGraphics())
+				DrawOuter(new PaintEventArgs(g,new Rectangle(Location,Size)));
 			Draw();
 		}
   /// <summary>
