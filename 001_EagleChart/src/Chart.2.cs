@@ -107,17 +107,17 @@ namespace EagleChart
 		/// </summary>
 		public void Save()
 		{
-			SaveFileDialog	drp=new SaveFileDialog();
+			SaveFileDialog	saveFileDialog=new SaveFileDialog();
 			try
 			{
 				CaptureToClipboard();
-				drp.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\WV2";
-				drp.Filter="Bitmap|*.bmp";
-				drp.DefaultExt="bmp";
-				if(drp.ShowDialog()==DialogResult.OK)
+				saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\WV2";
+				saveFileDialog.Filter="Bitmap|*.bmp";
+				saveFileDialog.DefaultExt="bmp";
+				if(saveFileDialog.ShowDialog()==DialogResult.OK)
 				{
 					Bitmap image=(Bitmap)Clipboard.GetDataObject().GetData("Bitmap");
-					image.Save(drp.FileName);
+					image.Save(saveFileDialog.FileName);
 					image.Dispose();		
 				}
 			} 
@@ -127,7 +127,7 @@ namespace EagleChart
 			}
 			finally
 			{
-				drp.Dispose();
+				saveFileDialog.Dispose();
 			}
 		}
 		/// <summary>
@@ -191,13 +191,13 @@ namespace EagleChart
 			Graphics destGraphics = Graphics.FromImage(image);
 			try
 			{
-				IntPtr dest_hdc = srcGraphics.GetHdc();
-				IntPtr src_hdc = destGraphics.GetHdc();
+				IntPtr src_hdc = srcGraphics.GetHdc();
+				IntPtr dest_hdc = destGraphics.GetHdc();
 
-				Win32Support.BitBlt(src_hdc, 0, 0, this.Width, this.Height, dest_hdc, 0, 0,
+				Win32Support.BitBlt(dest_hdc, 0, 0, this.Width, this.Height, src_hdc, 0, 0,
 					Win32Support.TernaryRasterOperations.SRCCOPY);
-				srcGraphics.ReleaseHdc(dest_hdc);
-				destGraphics.ReleaseHdc(src_hdc);
+				srcGraphics.ReleaseHdc(src_hdc);
+				destGraphics.ReleaseHdc(dest_hdc);
 				// The second argument keeps the image on the clipboard after the application
 				// exits. Save and printing read the image back from there.
 				Clipboard.SetDataObject(image,true);
@@ -517,9 +517,8 @@ namespace EagleChart
 			_width=Width-(_setup.leftspace+_setup.rightspace); 
 			_height=Height-(_setup.topspace+_setup.bottomspace);			
 			// Pixels per data unit. Example: plot width 400 over X 1000..4000 gives 0.1333.
-			_xdiv=(double)(_width/(_maxx-_minx)); 
-			double scale=_maxy-_miny;
-			_ydiv=_height/scale; 			
+			_xdiv=_width/(_maxx-_minx); 
+			_ydiv=_height/(_maxy-_miny); 			
 		}
 
 		/// <summary>
@@ -588,16 +587,15 @@ namespace EagleChart
 		}
 
 
-		private void paint_Graph(Graphics e)
+		private void paint_Graph(Graphics g)
 		{
-			if(e==null)return;
+			if(g==null)return;
 			int i, j;
 			Point p1, p2;
 			NumberFormatInfo nfi1 = new CultureInfo("en-US", false).NumberFormat;
 			nfi1.NumberDecimalDigits=0;
 			Point p3;
 			StringFormat scc=new StringFormat();
-			Font ft=new Font(this.Font.FontFamily,10);
 			SolidBrush forebrush=new SolidBrush(this.ForeColor);
 
 			// Each redraw starts from a copy of the background grid. The traces are drawn onto
@@ -671,7 +669,6 @@ namespace EagleChart
 			gr.Dispose();
 			pen.Dispose();
 			forebrush.Dispose();
-			ft.Dispose();
 		}
 
 
@@ -1061,8 +1058,7 @@ namespace EagleChart
 
 		private SizeF txt_Size(Graphics g, string strText, Font font)
 		{
-			SizeF size=g.MeasureString(strText,font);
-			return size;
+			return g.MeasureString(strText,font);
 		}
 
 		private static Color Shade(Color SColor, int RED, int GREEN, int BLUE)
