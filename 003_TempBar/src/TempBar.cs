@@ -14,9 +14,9 @@ namespace TempBar
     {
         #region Properties
         private Color _BorderColor = Color.Black;
-        private Color _Color1 = Color.Blue;
-        private Color _Color2 = Color.Green;
-        private Color _Color3 = Color.Red;
+        private Color _ColorLow = Color.Blue;
+        private Color _ColorMedium = Color.Green;
+        private Color _ColorHigh = Color.Red;
         private int _BorderSize = 4;
         private bool _TextDropShadow;
         private string _Text;
@@ -223,11 +223,11 @@ namespace TempBar
         {
             get
             {
-                return this._Color1;
+                return this._ColorLow;
             }
             set
             {
-                this._Color1 = value;
+                this._ColorLow = value;
             }
         }
         [Category("Appearance")]
@@ -238,11 +238,11 @@ namespace TempBar
         {
             get
             {
-                return _Color2;
+                return _ColorMedium;
             }
             set
             {
-                _Color2 = value;
+                _ColorMedium = value;
             }
         }
         [Description("Color at high temp")]
@@ -251,8 +251,8 @@ namespace TempBar
         [Category("Appearance")]
         public Color ColorHigh
         {
-            get { return _Color3; }
-            set { _Color3 = value; }
+            get { return _ColorHigh; }
+            set { _ColorHigh = value; }
         }
         #endregion
 
@@ -324,10 +324,10 @@ namespace TempBar
                 return;
             }
             Graphics graph = e.Graphics;
-            Rectangle ee = new Rectangle(0, 0, this.Size.Width, this.Size.Height);
+            Rectangle rect = new Rectangle(0, 0, this.Size.Width, this.Size.Height);
              
             SolidBrush b = new SolidBrush(this.BackColor);
-            graph.FillRectangle(b, ee);
+            graph.FillRectangle(b, rect);
             b.Dispose();
         }
         private void paint_Bar(System.Windows.Forms.PaintEventArgs e)
@@ -360,7 +360,7 @@ namespace TempBar
                 // range of zero width never reaches this division.
                 ratio = (_Value - _Min) / (_Max - _Min);
             }
-            Rectangle ee = new Rectangle(0, 0, (int)(this.Size.Width * ratio), this.Size.Height); // Draw Percent Filled Portion
+            Rectangle rect = new Rectangle(0, 0, (int)(this.Size.Width * ratio), this.Size.Height); // Draw Percent Filled Portion
 
             Color DisplayedColor;
 
@@ -369,14 +369,14 @@ namespace TempBar
             // ratio of 1 gives 100, the high colour.
             if (ratio < 0.5)
             {
-                DisplayedColor = Blend(_Color1, _Color2, (int)(ratio * 200f));
+                DisplayedColor = Blend(_ColorLow, _ColorMedium, (int)(ratio * 200f));
             }
             else
             {
-                DisplayedColor = Blend(_Color2, _Color3, (int)((ratio - 0.5) * 200));
+                DisplayedColor = Blend(_ColorMedium, _ColorHigh, (int)((ratio - 0.5) * 200));
             }
             SolidBrush b = new SolidBrush(DisplayedColor);
-            graph.FillRectangle(b, ee);
+            graph.FillRectangle(b, rect);
             b.Dispose();
         }
 
@@ -410,13 +410,13 @@ namespace TempBar
                 return;
             }
             StringFormat drawFormat = new StringFormat();
-            Rectangle Percentage_Bounds = new Rectangle(0, 0, this.Width, this.Height);
+            Rectangle bounds = new Rectangle(0, 0, this.Width, this.Height);
             // The displayed text is the numeric value followed by a degree sign and the Units
             // string. It is measured for the alignment, and the shadow layers repeat it.
             string text = _Value.ToString() + " °" + _Degree;
             SizeF stringSize = txt_Size(e.Graphics, text, this.Font);
 
-            Point DrawPoint = Calculate_LeftEdgeTopEdge(this._TextAlign, Percentage_Bounds, (int)stringSize.Width, (int)stringSize.Height);
+            Point DrawPoint = Calculate_LeftEdgeTopEdge(this._TextAlign, bounds, (int)stringSize.Width, (int)stringSize.Height);
 
             // The shadow is made of layered copies offset down and to the right: a darker layer at
             // 1 pixel and a fainter layer at 2 pixels. These copies are drawn before the main text
@@ -456,10 +456,9 @@ namespace TempBar
         private Point Calculate_LeftEdgeTopEdge(ContentAlignment Alignment, Rectangle rect, int nWidth, int nHeight)
         {
             Point origin = new Point(0, 0);
-            ContentAlignment alignment = Alignment;
            
             // Any alignment not listed leaves the origin at the rectangle's top-left corner.
-            switch (alignment)
+            switch (Alignment)
             {
                 case ContentAlignment.BottomCenter:
                     origin.X = (rect.Width - nWidth) / 2;
@@ -529,8 +528,7 @@ namespace TempBar
 
         private SizeF txt_Size(Graphics g, string strText, Font font)
         {
-            SizeF textSize = g.MeasureString(strText, font);
-            return textSize;
+            return g.MeasureString(strText, font);
         }
 
 
