@@ -65,10 +65,10 @@ namespace TemperatureLogger
 			InitializeComponent();
 		}
 
-        public frmMain(string args)
+        public frmMain(string filename)
         {
             InitializeComponent();
-            _configfilename = args;
+            _configfilename = filename;
         }
 
 		#endregion
@@ -428,7 +428,7 @@ namespace TemperatureLogger
 		private void frmMain_Load(object sender, System.EventArgs e)
 		{
 			int ret;
-			int i,j,temp;
+			int i,j,serialno;
             EDREApi eapi = new EDREApi();
             j = 0;
 
@@ -443,12 +443,12 @@ namespace TemperatureLogger
 			{
 				for (i = 0; i < ret; i++) 
 				{
-					temp = API.EDRE_Query(0, QUERY.BRDSERIALNO, i);
-					if (API.EDRE_Query(temp, QUERY.ADNUMTMP, 0) > 0) 
+					serialno = API.EDRE_Query(0, QUERY.BRDSERIALNO, i);
+					if (API.EDRE_Query(serialno, QUERY.ADNUMTMP, 0) > 0) 
 					{
 						// With exactly one board that has temperature channels, its serial number
 						// is the one left here. With several, the user picks one below.
-						_SerialNumber = temp;
+						_SerialNumber = serialno;
 						j++;
 					}
 				}
@@ -484,7 +484,7 @@ namespace TemperatureLogger
 
 					// Rounds the temperature channel count down to a whole multiple of 8. For
 					// example, a board reporting 20 temperature channels is used as 16.
-					_NumTempChan = ((int)(_NumTempChan/8))*8;
+					_NumTempChan = (_NumTempChan/8)*8;
 					if(API.EDRE_Query(_SerialNumber, QUERY.BRDBUSTYPE, 0) == BOARDTYPE.PC_BUS_USB ||
 						API.EDRE_Query(_SerialNumber, QUERY.BRDBUSTYPE, 0) == BOARDTYPE.PC_BUS_WRL ||
 						API.EDRE_Query(_SerialNumber, QUERY.BRDBUSTYPE, 0) == BOARDTYPE.PC_BUS_SER ||
@@ -493,7 +493,7 @@ namespace TemperatureLogger
 						// These bus types have one cold-junction channel per bank of 8 probes. For
 						// example, 32 probes give 4 CJC channels, which is the most _CJCChan and
 						// TempmC can hold. Other boards have a single CJC channel for all probes.
-						_NumCJCChan = (int)(_NumTempChan/8);
+						_NumCJCChan = _NumTempChan/8;
 					}
 					else 
 					{
@@ -745,7 +745,7 @@ namespace TemperatureLogger
 
         private void ReadChannels()
         {
-            int dumerr;
+            int raw;
             int i, j, ret;
             int[] TempmC = new int[4];
             float[] temp = new float[32];
@@ -754,10 +754,10 @@ namespace TemperatureLogger
             // read cjc's
             for (i = 0; i < _NumCJCChan; i++)
             {
-                dumerr = 0;
-                // The raw reading comes back through dumerr. A negative return is a read error and
-                // stops logging.
-                ret = API.EDRE_ADSingle(_SerialNumber, _CJCChan[i], 0, 0, ref dumerr);
+                raw = 0;
+                // The raw reading comes back through the ref argument. A negative return is a read
+                // error and stops logging.
+                ret = API.EDRE_ADSingle(_SerialNumber, _CJCChan[i], 0, 0, ref raw);
                 if (ret < 0)
                 {
                     // Any failed read stops the timer and resets the countdown, the same as
@@ -769,9 +769,9 @@ namespace TemperatureLogger
                     ConfigureDisplay();
                     return;
                 }
-                TempmC[i] = API.EDRE_CalcCJCmC(dumerr);
+                TempmC[i] = API.EDRE_CalcCJCmC(raw);
                 // The API works in milli-degrees C. For example, 23456 becomes 23.456 °C.
-                CJCtemp[i] = ((float)TempmC[i]) / (float)1000.0;
+                CJCtemp[i] = TempmC[i] / 1000f;
             }
             // ready temperatures
             
@@ -783,10 +783,10 @@ namespace TemperatureLogger
             // aligned.
             for (i = 0; i < _NumTempChan; i++)
             {
-                dumerr = 0;
+                raw = 0;
                 if (_setup.channels[i].active)
                 {
-                    ret = API.EDRE_ADSingle(_SerialNumber, i + _TempOffset, 0, 0, ref dumerr);
+                    ret = API.EDRE_ADSingle(_SerialNumber, i + _TempOffset, 0, 0, ref raw);
                     if (ret < 0)
                     {
                         System.Windows.Forms.MessageBox.Show("Read error has occurred, process stopped.", "ERROR", MessageBoxButtons.OK);
@@ -798,24 +798,24 @@ namespace TemperatureLogger
                     }
                     // Every probe type ordered below RTD is treated as a thermocouple and needs
                     // the CJC reading in millidegrees. RTDs are converted without it.
-                    if ((int)_setup.channels[i].probtype < (int)PROBS.RTD)
+                    if (_setup.channels[i].probtype < PROBS.RTD)
                     {
                         if (_NumCJCChan == 1)
                         {
                             // With a single CJC channel, every probe shares TempmC[0]. Indexing by
                             // i / 8 here would read unfilled entries for probes 8 and up.
-                            temp[j] = ((float)API.EDRE_CalcTCmC((int)_setup.channels[i].probtype, dumerr, TempmC[0])) / (float)1000.0;
+                            temp[j] = API.EDRE_CalcTCmC((int)_setup.channels[i].probtype, raw, TempmC[0]) / 1000f;
                         }
                         else
                         {
                             // Each thermocouple is compensated with the CJC of its own bank of 8.
                             // For example, probe 13 uses TempmC[1].
-                            temp[j] = ((float)API.EDRE_CalcTCmC((int)_setup.channels[i].probtype, dumerr, TempmC[(int)(i / 8)])) / (float)1000.0;
+                            temp[j] = API.EDRE_CalcTCmC((int)_setup.channels[i].probtype, raw, TempmC[i / 8]) / 1000f;
                         }
                     }
                     else
                     {
-                        temp[j] = ((float)API.EDRE_CalcRTDmC(dumerr)) / (float)1000.0;
+                        temp[j] = API.EDRE_CalcRTDmC(raw) / 1000f;
                     }
                     j++;
                 }
@@ -827,11 +827,11 @@ namespace TemperatureLogger
                     // Celsius to Fahrenheit, F = C * 1.8 + 32. For example, 25 °C becomes 77 °F.
                     // The CJC values kept in TempmC stay in milli-degrees C, so thermocouple
                     // compensation is not affected.
-                    CJCtemp[i] = CJCtemp[i] * (float)1.8 + 32;
+                    CJCtemp[i] = CJCtemp[i] * 1.8f + 32;
                 }
                 for (i = 0; i < _NumTempChan; i++)
                 {
-                    temp[i] = temp[i] * (float)1.8 + 32;
+                    temp[i] = temp[i] * 1.8f + 32;
                 }
             }
 
@@ -855,7 +855,7 @@ namespace TemperatureLogger
                 {
                     if (_setup.channels[i].alarmactive)
                     {
-                        if ((int)(_setup.channels[i].alarmcondition) == (int)(ALARM.OVER))
+                        if (_setup.channels[i].alarmcondition == ALARM.OVER)
                         {
                             if (temp[j] > _setup.channels[i].alarm)
                             {
@@ -958,7 +958,7 @@ namespace TemperatureLogger
         {
             int i;
             // Room for up to 4 ambient columns plus 32 probe columns.
-            string[] temp = new string[36];
+            string[] header = new string[36];
             int j = 0;
             saveFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)+"\\WV2";
             saveFileDialog1.Filter = "Temperature logger Data files|*.CSV";
@@ -973,20 +973,20 @@ namespace TemperatureLogger
                 for (i = 0; i < _NumCJCChan; i++)
                 {
                     // j equals i in this loop, so the ambient columns are numbered from 0.
-                    temp[j] = "Ambient " + j.ToString();
+                    header[j] = "Ambient " + j.ToString();
                     j++;
                 }
                 for (i = 0; i < _NumTempChan; i++)
                 {
                     if (_setup.channels[i].active)
                     {
-                        temp[j] = _setup.channels[i].prob;
+                        header[j] = _setup.channels[i].prob;
                         j++;
                     }
                 }
                 // Header order is the ambient columns first, then the active probes in channel
                 // order. The rows must keep this order to line up with the header.
-                _datafile.AddFileHeared(temp, j);
+                _datafile.AddFileHeared(header, j);
             }
             else
             {
@@ -1070,12 +1070,10 @@ namespace TemperatureLogger
             if (_alarmsetup.emailactive)
             {
                 Settings es;
-                bool ret;
                 es = new Settings(_alarmsetup.smtp, _alarmsetup.to, _alarmsetup.subject, _alarmsetup.from);
                 // Sendmail reports failure by returning false. A failed send is only shown to the
                 // user, and the alarm still stays on.
-                ret = es.Sendmail(_alarmmessage);
-                if (!ret)
+                if (!es.Sendmail(_alarmmessage))
                 {
                     System.Windows.Forms.MessageBox.Show(this, "email failed");
                 }
@@ -1224,7 +1222,7 @@ namespace TemperatureLogger
                     xml.WriteElementString("prob", _setup.channels[i].prob);
                     xml.WriteElementString("probtype", _setup.channels[i].probtype.ToString());
                     // Writes the color by name so that Color.FromName can read it back.
-                    xml.WriteElementString("color", _setup.channels[i].color.Name.ToString());
+                    xml.WriteElementString("color", _setup.channels[i].color.Name);
                     xml.WriteElementString("alarm", _setup.channels[i].alarm.ToString());
                     if (_setup.channels[i].alarmactive)
                     {
@@ -1236,7 +1234,7 @@ namespace TemperatureLogger
                     }
                     // Stored as 1 for OVER and 0 for UNDER. On loading, any value other than 1
                     // becomes UNDER.
-                    if ((int)(_setup.channels[i].alarmcondition) == (int)(ALARM.OVER))
+                    if (_setup.channels[i].alarmcondition == ALARM.OVER)
                     {
                         xml.WriteElementString("alarmcondition", "1");
                     }
